@@ -1,0 +1,36 @@
+// The engine's host part, as a device would run the game: starts the game server stand-in on a loopback port
+// and points the WWW setting at it, keeps PlayerPrefs in a file of the working folder, registers the scene
+// layouts, loads the first scene and runs frames. Then each input line `ObjectName Method [argument]` is
+// delivered with SendMessage, as a tap or a plug-in's callback arrives.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		using (var server = new Stubs.GameServer())
+		{
+			server.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")))
+				Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.GetFullPath("playerprefs.json"));
+			Layouts.Register();
+			Application.LoadLevel(args.Length > 0 ? args[0] : Layouts.FirstScene);
+			EngineHost.Settle();
+
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				string[] parts = line.Trim().Split(' ', 3);
+				if (parts.Length < 2) continue;
+				GameObject target = GameObject.Find(parts[0]);
+				if (target == null) EngineHost.Print("no object " + parts[0]);
+				else target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
+				EngineHost.Settle();
+			}
+		}
+		return 0;
+	}
+}

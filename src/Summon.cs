@@ -1,0 +1,7 @@
+/// <summary>
+/// Summons by their index in UserInfo.SummonList.
+/// </summary>
+public enum Summon
+{
+	Lion,
+}

@@ -1,0 +1,8 @@
+public enum eKakaoActionType {
+	IsUserLogin,
+	Login,
+	LoadGameMe,
+	LoadGameFriends,
+	FriendsRankingData,
+	WorldRankingData,
+}

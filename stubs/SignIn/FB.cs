@@ -1,0 +1,61 @@
+// Stand-in for the social sign-in SDK (Facebook's part): init, signed-in state, login, my profile, my friends.
+// Login signs in the device account that the setting SIGNIN_ACCOUNT names ("id", "id:Nickname" or
+// "id:Nickname:friend1,friend2"); with none it answers cancelled. Answers arrive on the next frame, as on a device.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook
+{
+	public static class FB
+	{
+		static string userId;
+		static string userName;
+		static List<string> friendIds;
+
+		static FB()
+		{
+			EngineHost.Resetting += () => { userId = null; userName = null; friendIds = null; };
+		}
+
+		public static bool IsLoggedIn { get { return userId != null; } }
+
+		public static void Init(Action onInit)
+		{
+			EngineHost.Post(onInit);
+		}
+
+		public static void Login(Action<bool> result)
+		{
+			string account = Environment.GetEnvironmentVariable("SIGNIN_ACCOUNT");
+			if (string.IsNullOrEmpty(account))
+			{
+				EngineHost.Post(() => result(false));
+				return;
+			}
+			string[] parts = account.Split(':');
+			userId = parts[0];
+			userName = parts.Length > 1 ? parts[1] : string.Empty;
+			friendIds = new List<string>();
+			if (parts.Length > 2)
+			{
+				foreach (string id in parts[2].Split(','))
+					if (id.Length > 0) friendIds.Add(id);
+			}
+			EngineHost.Post(() => result(true));
+		}
+
+		public static void Me(Action<string, string> result)
+		{
+			string id = userId ?? string.Empty;
+			string name = userName ?? string.Empty;
+			EngineHost.Post(() => result(id, name));
+		}
+
+		public static void Friends(Action<List<string>> result)
+		{
+			List<string> ids = friendIds == null ? new List<string>() : new List<string>(friendIds);
+			EngineHost.Post(() => result(ids));
+		}
+	}
+}
