@@ -23,15 +23,14 @@ public class ManagerInitializeManager : MonoBehaviour {
 	{		
 		yield return new WaitForSeconds(0.5f);
 		
-		// On the first launch the intro scene plays; later launches go straight to the title. The
-		// intro scene itself must set GameIntro.
+		// On the first launch the intro scene plays; later launches go straight to the title.
 		if(PlayerPrefs.GetInt("GameIntro", 0) == 0)
 		{
+			PlayerPrefs.SetInt("GameIntro", 1);
 			Application.LoadLevel("GameIntro");
 		}
 		else
 		{
-			PlayerPrefs.SetInt("GameIntro", 1);
 			Application.LoadLevel("MainTitle");
 		}
 	}

@@ -34,6 +34,7 @@ public static class GCM
 		byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(string.Join(",", senderIds) + "|" + SystemInfo.deviceUniqueIdentifier));
 		string id = "gcm-" + Convert.ToHexString(hash, 0, 16).ToLowerInvariant();
 		registrationId = id;
+		EngineHost.Print("push registered " + id);
 		Action<string> callback = onRegistered;
 		EngineHost.Post(() => { if (callback != null) callback(id); });
 	}
