@@ -38,6 +38,7 @@ public class MainTitleUIManager : PopupDelegate {
 		Managers.Popup.popupNotice = popupNoticeImage; 
 		Managers.Popup.popupBanner = popupBanner;
 		Managers.Popup.popupFullNotice = popupNoticeFullImage;
+		_webViewForGameHub = gameObject.AddComponent<WebViewForGameHub>();
 
 		// Hub credentials saved in an earlier session are restored before any connection uses
 		// them.

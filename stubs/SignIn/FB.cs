@@ -1,6 +1,6 @@
 // Stand-in for the social sign-in SDK (Facebook's part): init, signed-in state, login, my profile, my friends.
 // Login signs in the device account that the setting SIGNIN_ACCOUNT names ("id", "id:Nickname" or
-// "id:Nickname:friend1,friend2"); with none it answers cancelled. Answers arrive on the next frame, as on a device.
+// "id:Nickname:friend1,friend2"), signed in from the SDK's init on; with none a login answers cancelled. Answers arrive on the next frame, as on a device.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,19 +20,24 @@ namespace Facebook
 
 		public static bool IsLoggedIn { get { return userId != null; } }
 
+		// The device's account, when the setting names one, is signed in from the start.
 		public static void Init(Action onInit)
 		{
+			SignIn();
 			EngineHost.Post(onInit);
 		}
 
 		public static void Login(Action<bool> result)
 		{
+			SignIn();
+			bool signedIn = IsLoggedIn;
+			EngineHost.Post(() => result(signedIn));
+		}
+
+		static void SignIn()
+		{
 			string account = Environment.GetEnvironmentVariable("SIGNIN_ACCOUNT");
-			if (string.IsNullOrEmpty(account))
-			{
-				EngineHost.Post(() => result(false));
-				return;
-			}
+			if (string.IsNullOrEmpty(account)) return;
 			string[] parts = account.Split(':');
 			userId = parts[0];
 			userName = parts.Length > 1 ? parts[1] : string.Empty;
@@ -42,7 +47,6 @@ namespace Facebook
 				foreach (string id in parts[2].Split(','))
 					if (id.Length > 0) friendIds.Add(id);
 			}
-			EngineHost.Post(() => result(true));
 		}
 
 		public static void Me(Action<string, string> result)
