@@ -81,4 +81,56 @@ public static class Layouts
 		tutorial.tutorialUI = EngineHost.CreatePrefab("GameUITutorial");
 		tutorial.tutorialUI.AddComponent<GameUITutorial>().stepLabel = tutorial.tutorialUI.AddComponent<UILabel>();
 	}
+
+	/// <summary>Labels named prefix0, prefix1, ...</summary>
+	static UILabel[] Labels(string prefix, int count)
+	{
+		var labels = new UILabel[count];
+		for (int i = 0; i < count; i++) labels[i] = Widget<UILabel>(prefix + i);
+		return labels;
+	}
+
+	static GameObject[] Objects(string prefix, int count)
+	{
+		var objects = new GameObject[count];
+		for (int i = 0; i < count; i++) objects[i] = new GameObject(prefix + i);
+		return objects;
+	}
+
+	/// <summary>The shop with its jewel, coin and free-charge tabs, as the lobby (not in this code) holds it; the
+	/// free-charge tab is the Tnk reward's object. The opener sets Popup and calls SetDisplay.</summary>
+	public static ShopMainManager Shop()
+	{
+		var go = new GameObject("Shop");
+		go.SetActive(false);
+		ShopMainManager shop = go.AddComponent<ShopMainManager>();
+		shop.shopAnchor = go.AddComponent<UIAnchor>();
+		shop.uiCamera = new GameObject("ShopCamera");
+		shop.tap3TopButtonSelectedList = Objects("TabSelected", 3);
+		shop.tap3TopButtonList = Objects("Tab", 3);
+		shop.shopRootList = new[] { Widget<ShopJewelManager>("ShopJewel").gameObject, Widget<ShopCoinManager>("ShopCoin").gameObject, Widget<TnkManager>("TnkManager").gameObject };
+		shop.topLabelSelectedList = Labels("TabSelectedLabel", 3);
+		shop.topLabelButtonList = Labels("TabLabel", 3);
+		shop.coinLabel = Widget<UILabel>("Coin");
+		shop.jewelLabel = Widget<UILabel>("Jewel");
+		shop.localization_ShopTitleSprite = Widget<UISprite>("ShopTitle");
+		shop.localization_onoffTabLabelList = Labels("TabName", 12);
+		shop.localization_JewelBonusLabelList = Labels("JewelBonusName", 6);
+		shop.localization_CoinBonusLabelList = Labels("CoinBonusName", 6);
+		shop.localization_coinLabelList = Labels("CoinName", 6);
+		shop.localization_JewelLabelList = Labels("JewelName", 6);
+		shop.jewelBaseLabelList = Labels("JewelBase", 6);
+		shop.jewelBonusLabelList = Labels("JewelBonus", 6);
+		shop.jewelPriceLabelList = Labels("JewelPrice", 6);
+		shop.coinBaseLabelList = Labels("CoinBase", 6);
+		shop.coinBonusLabelList = Labels("CoinBonus", 6);
+		shop.coinPriceLabelList = Labels("CoinPrice", 6);
+		TnkManager tnk = shop.shopRootList[2].GetComponent<TnkManager>();
+		tnk.coinLabel = Widget<UILabel>("TnkCoin");
+		tnk.jewelLabel = Widget<UILabel>("TnkJewel");
+		tnk.boxLabel = Widget<UILabel>("TnkBox");
+		tnk.pointLabel = Widget<UILabel>("TnkPoint");
+		go.SetActive(true);
+		return shop;
+	}
 }

@@ -245,6 +245,8 @@ public class ShopMainManager : PopupDelegate
 	
 	void OnPurchaseJewel(int _index) {
 		Debug.Log ("OnPurchaseJewel");
+		HistoryItem = JewelBaseList[_index];
+		HistoryTicket = JewelBonusList[_index];
 		Plugin_Purchase(_index);
 	}
 
@@ -414,8 +416,8 @@ public class ShopMainManager : PopupDelegate
 		Managers.ConnectData.DataStreamIAPOkManagerEvent += delegate (string returnProductIdentifier, int state) {
 			if(productIdentifier.Equals(returnProductIdentifier)) {
 				Jewel += HistoryItem;
-				// HistoryTicket keeps its last value, -1 at first, when the jewel purchase came
-				// through the overload without a bonus.
+				// HistoryTicket is the tier's bonus; the OnConnectBuyJewel overload without a bonus
+				// leaves its last value, -1 at first.
 				Ticket += HistoryTicket;
 				syncSendCharacterData ();
 				syncReciveData ();
