@@ -17,6 +17,8 @@ public static class Program
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")))
 				Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.GetFullPath("playerprefs.json"));
 			Layouts.Register();
+			// Another first scene (e.g. GameTutorial) starts with the Managers object in place, as after a boot.
+			if (args.Length > 0) Layouts.ManagersObject();
 			Application.LoadLevel(args.Length > 0 ? args[0] : Layouts.FirstScene);
 			EngineHost.Settle();
 

@@ -15,10 +15,10 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	public void PlayFXSound(FX_SOUND fx, bool isLoop = false) {
-		EngineHost.Print("sound " + fx);
+		Debug.Log("sound " + fx);
 	}
 
 	public void PlayBGMSound(BGM_SOUND bgm, bool isLoop = false) {
-		EngineHost.Print("music " + bgm);
+		Debug.Log("music " + bgm);
 	}
 }

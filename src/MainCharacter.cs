@@ -18,6 +18,6 @@ public class MainCharacter : MonoBehaviour {
 	public float BulletSpeed { get; set; }
 
 	public void TutorialInit() {
-		EngineHost.Print(string.Format("character {0}_{1} ready: weapon {2} level {3}, damage {4}", CharacterNum, CharacterLevel, WeaponNum, WeaponLevel, WeaponDamage));
+		Debug.Log(string.Format("character {0}_{1} ready: weapon {2} level {3}, damage {4}", CharacterNum, CharacterLevel, WeaponNum, WeaponLevel, WeaponDamage));
 	}
 }

@@ -89,6 +89,15 @@ namespace UnityEngine
 			lock (posted) { calls = posted.ToList(); posted.Clear(); }
 			foreach (Action a in calls) Guard(a);
 
+			// Scenes asked for since the last frame load before it starts.
+			while (loads.Count > 0)
+			{
+				var (scene, additive, op) = loads[0];
+				loads.RemoveAt(0);
+				LoadNow(scene, additive);
+				op.isDone = true;
+			}
+
 			foreach (MonoBehaviour mb in Live().Where(b => !b.started).ToList())
 			{
 				if (!Runs(mb) || mb.started) continue;
@@ -106,13 +115,6 @@ namespace UnityEngine
 			}
 			coroutines.RemoveAll(c => c.done);
 
-			while (loads.Count > 0)
-			{
-				var (scene, additive, op) = loads[0];
-				loads.RemoveAt(0);
-				LoadNow(scene, additive);
-				op.isDone = true;
-			}
 			Time.Advance(FrameStep);
 		}
 
