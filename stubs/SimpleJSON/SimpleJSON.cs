@@ -10,17 +10,17 @@ namespace SimpleJSON
 {
 	public static class JSON
 	{
-		public static JSONNode Parse(string aJSON)
+		public static JSONNode Parse(string text)
 		{
-			using (JsonDocument doc = JsonDocument.Parse(aJSON))
+			using (JsonDocument doc = JsonDocument.Parse(text))
 				return JSONNode.From(doc.RootElement);
 		}
 	}
 
 	public abstract class JSONNode
 	{
-		public virtual JSONNode this[string aKey] { get { return new JSONLazyCreator(); } }
-		public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(); } }
+		public virtual JSONNode this[string key] { get { return new JSONMissing(); } }
+		public virtual JSONNode this[int index] { get { return new JSONMissing(); } }
 		public virtual string Value { get { return string.Empty; } }
 		public virtual int Count { get { return 0; } }
 
@@ -35,7 +35,7 @@ namespace SimpleJSON
 		}
 
 		public virtual JSONArray AsArray { get { return this as JSONArray; } }
-		public virtual JSONClass AsObject { get { return this as JSONClass; } }
+		public virtual JSONObject AsObject { get { return this as JSONObject; } }
 
 		public static explicit operator string(JSONNode d)
 		{
@@ -45,7 +45,7 @@ namespace SimpleJSON
 		// A missing node equals null, as in SimpleJSON.
 		public static bool operator ==(JSONNode a, object b)
 		{
-			if (b == null && a is JSONLazyCreator) return true;
+			if (b == null && a is JSONMissing) return true;
 			return ReferenceEquals(a, b);
 		}
 
@@ -62,7 +62,7 @@ namespace SimpleJSON
 			switch (e.ValueKind)
 			{
 				case JsonValueKind.Object:
-					JSONClass c = new JSONClass();
+					JSONObject c = new JSONObject();
 					foreach (JsonProperty p in e.EnumerateObject()) c.dict[p.Name] = From(p.Value);
 					return c;
 				case JsonValueKind.Array:
@@ -70,9 +70,9 @@ namespace SimpleJSON
 					foreach (JsonElement item in e.EnumerateArray()) a.list.Add(From(item));
 					return a;
 				case JsonValueKind.String:
-					return new JSONData(e.GetString());
+					return new JSONString(e.GetString());
 				default:
-					return new JSONData(e.GetRawText());
+					return new JSONString(e.GetRawText());
 			}
 		}
 
@@ -102,9 +102,9 @@ namespace SimpleJSON
 	{
 		internal List<JSONNode> list = new List<JSONNode>();
 
-		public override JSONNode this[int aIndex]
+		public override JSONNode this[int index]
 		{
-			get { return aIndex < 0 || aIndex >= list.Count ? new JSONLazyCreator() : list[aIndex]; }
+			get { return index < 0 || index >= list.Count ? new JSONMissing() : list[index]; }
 		}
 
 		public override int Count { get { return list.Count; } }
@@ -117,13 +117,13 @@ namespace SimpleJSON
 		}
 	}
 
-	public class JSONClass : JSONNode
+	public class JSONObject : JSONNode
 	{
 		internal Dictionary<string, JSONNode> dict = new Dictionary<string, JSONNode>();
 
-		public override JSONNode this[string aKey]
+		public override JSONNode this[string key]
 		{
-			get { JSONNode n; return dict.TryGetValue(aKey, out n) ? n : new JSONLazyCreator(); }
+			get { JSONNode n; return dict.TryGetValue(key, out n) ? n : new JSONMissing(); }
 		}
 
 		public override int Count { get { return dict.Count; } }
@@ -137,11 +137,11 @@ namespace SimpleJSON
 		}
 	}
 
-	public class JSONData : JSONNode
+	public class JSONString : JSONNode
 	{
 		string data;
 
-		public JSONData(string aData) { data = aData; }
+		public JSONString(string text) { data = text; }
 
 		public override string Value { get { return data; } }
 
@@ -150,10 +150,10 @@ namespace SimpleJSON
 
 	// What a missing key or index gives: equals null, its Value and ToString are empty, and, as in SimpleJSON,
 	// asking it for an array or object gives a new empty one.
-	class JSONLazyCreator : JSONNode
+	class JSONMissing : JSONNode
 	{
 		public override JSONArray AsArray { get { return new JSONArray(); } }
-		public override JSONClass AsObject { get { return new JSONClass(); } }
+		public override JSONObject AsObject { get { return new JSONObject(); } }
 		public override string ToString() { return string.Empty; }
 	}
 }

@@ -1,14 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine): application, time, input, screen, logging, device info,
 // resources and small value types. Only the members the game calls.
 using System;
-using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsEditor, OSXEditor, Android, IPhonePlayer }
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum RuntimePlatform { Android }
+	public enum KeyCode { None, Escape }
 
 	public static class Application
 	{
@@ -46,7 +45,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Print("log: " + (message ?? "Null")); }
-		public static void LogWarning(object message) { EngineHost.Print("warning: " + (message ?? "Null")); }
 		public static void LogError(object message) { EngineHost.Print("error: " + (message ?? "Null")); }
 	}
 
@@ -70,7 +68,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Quaternion

@@ -193,12 +193,6 @@ namespace UnityEngine
 			return original is GameObject ? copy : map[original];
 		}
 
-		internal static void Destroy(Object obj)
-		{
-			if (obj is GameObject go) DestroyNow(go);
-			else if (obj is Component c) { c.gameObject.components.Remove(c); Finish(c); }
-		}
-
 		static void DestroyNow(GameObject go)
 		{
 			if (go.destroyed) return;
@@ -319,6 +313,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return EngineHost.Clone(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Clone(original, position); }
-		public static void Destroy(Object obj) { EngineHost.Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -78,14 +77,13 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+			MethodInfo m = EngineHost.FindMethod(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public sealed class GameObject : Object
@@ -107,7 +105,6 @@ namespace UnityEngine
 
 		public bool activeSelf { get { return active; } }
 		internal void SetActiveQuiet(bool value) { active = value; }
-		public bool activeInHierarchy { get { return active && !destroyed; } }
 
 		public static GameObject Find(string name)
 		{
