@@ -1,30 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Image banner of the title: its image (the URL, no renderer here) and, when it has one, a link the banner tap opens.
+/// Image banner of the title: a notice image whose tap on the banner opens its link, when it has one.
 /// </summary>
-public class PopupBanner : PopupDelegate {
-
-	public UILabel imageLabel;
-	string linkURL = string.Empty;
-
-	public void Show(string _imageURL, string _linkURL) {
-		imageLabel.text = _imageURL;
-		linkURL = _linkURL;
-		gameObject.SetActive(true);
-	}
+public class PopupBanner : PopupNoticeImage {
 
 	public void OnClickBanner() {
-		if(!string.IsNullOrEmpty(linkURL))
-			Application.OpenURL(linkURL);
-	}
-
-	public void OnClickClose() {
-		if(Managers.Audio != null)
-			Managers.Audio.PlayFXSound(AudioManager.FX_SOUND.FX_BUTTONDOWN);
-
-		gameObject.SetActive(false);
-		if(onCompleteDelegate != null)
-			onCompleteDelegate(this);
+		OnClickMore();
 	}
 }

@@ -1,30 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Question popup: OK hides it and reports completion (the opener's OK action runs then); Cancel only
-/// hides it.
+/// Question popup: the OK popup with a Cancel button. OK hides it and reports completion (the opener's
+/// OK action runs then); Cancel only hides it.
 /// </summary>
-public class PopupCommonOkCancel : PopupDelegate {
+public class PopupCommonOkCancel : PopupCommonOk {
 
-	public enum CommonType {
+	public new enum CommonType {
 		RetryPurchase,
 		RetryNetwork,
-	}
-
-	public UILabel textLabel;
-
-	public void Show(string _text) {
-		textLabel.text = _text;
-		gameObject.SetActive(true);
-	}
-
-	public void OnClickOk() {
-		if(Managers.Audio != null)
-			Managers.Audio.PlayFXSound(AudioManager.FX_SOUND.FX_BUTTONDOWN);
-
-		gameObject.SetActive(false);
-		if(onCompleteDelegate != null)
-			onCompleteDelegate(this);
 	}
 
 	public void OnClickCancel() {
