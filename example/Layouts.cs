@@ -104,7 +104,7 @@ public static class Layouts
 	}
 
 	/// <summary>The shop with its jewel, coin, box and free-charge tabs, as the lobby (not in this code) holds it;
-	/// the free-charge tab is the Tnk reward's object. The opener sets Popup and calls SetDisplay.</summary>
+	/// the free-charge tab is the Tnk reward's object. OpenShop opens it.</summary>
 	public static ShopMainManager Shop()
 	{
 		var go = new GameObject("Shop");
@@ -138,6 +138,15 @@ public static class Layouts
 		tnk.boxLabel = Widget<UILabel>("TnkBox");
 		tnk.pointLabel = Widget<UILabel>("TnkPoint");
 		go.SetActive(true);
+		return shop;
+	}
+
+	/// <summary>Opens the shop as the lobby would: its Popup handed in, then SetDisplay.</summary>
+	public static ShopMainManager OpenShop()
+	{
+		ShopMainManager shop = Shop();
+		shop.Popup = Managers.Popup;
+		shop.SetDisplay();
 		return shop;
 	}
 }

@@ -245,13 +245,16 @@ public class ShopMainManager : PopupDelegate
 	
 	void OnPurchaseJewel(int _index) {
 		Debug.Log ("OnPurchaseJewel");
+		syncReciveData ();
 		HistoryItem = JewelBaseList[_index];
 		HistoryTicket = JewelBonusList[_index];
 		Plugin_Purchase(_index);
 	}
 
 	void OnPurchaseCoin (int _index) {
-		// Only opens a confirmation popup; jewels are taken later in OnConnectBuyCoin.
+		// Only opens a confirmation popup; jewels are taken later in OnConnectBuyCoin. UserData is read
+		// first: a free-charge reward adds to it while the shop is open.
+		syncReciveData ();
 		if (Jewel >= CoinPriceList [_index]) {
 			popupManager.ShowPopupBuyInfoCoin (CoinBaseList [_index], CoinPriceList [_index], _index);
 		} else {

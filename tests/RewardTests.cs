@@ -10,8 +10,7 @@ public class RewardTests
 	{
 		using (var session = new Session().Boot())
 		{
-			ShopMainManager shop = Layouts.Shop();
-			shop.Popup = Managers.Popup;
+			ShopMainManager shop = Layouts.OpenShop();
 			session.Tap("Shop", "OnClickFreeChargeTab");
 			int jewels = Managers.UserData.Jewel;
 			session.Tap("TnkManager", "ReturnTnkWithdrawPoints", "30");
@@ -31,6 +30,13 @@ public class RewardTests
 			Assert.Equal("1,500", shop.shopRootList[3].GetComponent<TnkManager>().pointLabel.text);
 			session.Tap("TnkManager", "ReturnTnkQueryPoint", "0");
 			Assert.Equal("0", shop.shopRootList[3].GetComponent<TnkManager>().pointLabel.text);
+
+			// The open shop spends the rewarded jewels and keeps them in the save.
+			session.Tap("Shop", "OnClickCoinTab");
+			session.Tap("ShopCoin", "OnClickTier", "0");
+			session.Tap("PopupCommonOkCancel", "OnClickOk");
+			Assert.Equal(jewels + 40, shop.Jewel);
+			Assert.Contains("\"Jewel\":" + (jewels + 40), session.Server.Users[SystemInfo.deviceUniqueIdentifier].ToJsonString());
 		}
 	}
 

@@ -12,9 +12,7 @@ public class ShopTests
 	static ShopMainManager OpenShop()
 	{
 		Managers.UserData.Jewel = 100;
-		ShopMainManager shop = Layouts.Shop();
-		shop.Popup = Managers.Popup;
-		shop.SetDisplay();
+		ShopMainManager shop = Layouts.OpenShop();
 		EngineHost.Settle();
 		return shop;
 	}

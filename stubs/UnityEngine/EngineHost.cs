@@ -43,6 +43,8 @@ namespace UnityEngine
 		/// <summary>An object kept out of the scene (a prefab): no life cycle until it is instantiated.</summary>
 		public static GameObject CreatePrefab(string name) { return new GameObject(name, true); }
 		public static void PressKey(KeyCode key, bool down = true) { if (down) keys.Add(key); else keys.Remove(key); }
+		/// <summary>The object of that name, shown or hidden (a shown one first): where the host's input lines go.</summary>
+		public static GameObject Named(string name) { return objects.Where(go => !go.destroyed && go.name == name).OrderBy(go => !go.activeSelf).FirstOrDefault(); }
 
 		/// <summary>Destroys every object and clears time, prefs, keys and the stand-ins' state.</summary>
 		public static void Reset()
