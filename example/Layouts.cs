@@ -103,7 +103,7 @@ public static class Layouts
 		return objects;
 	}
 
-	/// <summary>The shop with its jewel, coin, box and free-charge tabs, as the lobby (not in this code) holds it;
+	/// <summary>The shop with its jewel, coin and free-charge tabs, as the lobby (not in this code) holds it;
 	/// the free-charge tab is the Tnk reward's object. OpenShop opens it.</summary>
 	public static ShopMainManager Shop()
 	{
@@ -112,12 +112,12 @@ public static class Layouts
 		ShopMainManager shop = go.AddComponent<ShopMainManager>();
 		shop.shopAnchor = go.AddComponent<UIAnchor>();
 		shop.uiCamera = new GameObject("ShopCamera");
-		shop.tap3TopButtonSelectedList = Objects("TabSelected", 4);
-		shop.tap3TopButtonList = Objects("Tab", 4);
+		shop.tap3TopButtonSelectedList = Objects("TabSelected", 3);
+		shop.tap3TopButtonList = Objects("Tab", 3);
 		shop.shopRootList = new[] { Widget<ShopJewelManager>("ShopJewel").gameObject, Widget<ShopCoinManager>("ShopCoin").gameObject,
-			new GameObject("ShopBox"), Widget<TnkManager>("TnkManager").gameObject };
-		shop.topLabelSelectedList = Labels("TabSelectedLabel", 4);
-		shop.topLabelButtonList = Labels("TabLabel", 4);
+			Widget<TnkManager>("TnkManager").gameObject };
+		shop.topLabelSelectedList = Labels("TabSelectedLabel", 3);
+		shop.topLabelButtonList = Labels("TabLabel", 3);
 		shop.coinLabel = Widget<UILabel>("Coin");
 		shop.jewelLabel = Widget<UILabel>("Jewel");
 		shop.localization_ShopTitleSprite = Widget<UISprite>("ShopTitle");
@@ -132,7 +132,7 @@ public static class Layouts
 		shop.coinBaseLabelList = Labels("CoinBase", 6);
 		shop.coinBonusLabelList = Labels("CoinBonus", 6);
 		shop.coinPriceLabelList = Labels("CoinPrice", 6);
-		TnkManager tnk = shop.shopRootList[3].GetComponent<TnkManager>();
+		TnkManager tnk = shop.shopRootList[2].GetComponent<TnkManager>();
 		tnk.coinLabel = Widget<UILabel>("TnkCoin");
 		tnk.jewelLabel = Widget<UILabel>("TnkJewel");
 		tnk.boxLabel = Widget<UILabel>("TnkBox");

@@ -45,7 +45,7 @@ public class DataStream
 
 
     // hub server
-    private const string URL_HUB_AUTOLOGIN = "http://hub.game-server.example/auto_login_check.php";
+    private const string URL_HUB_AUTOLOGIN = "https://hub.game-server.example/auto_login_check.php";
     private const string URL_POPUP_INFO = "http://hub.game-server.example/cross_popup/popup_info.php";
 
 
@@ -422,7 +422,7 @@ public class DataStream
         clsReturn.init();
 
         string sendMode = "setHubAutoLogin";
-        string url = string.Format("{0}?loginid={1}&loginpw={2}", URL_HUB_AUTOLOGIN, KakaoMyInfo.Instance.myInfo.hub_id, KakaoMyInfo.Instance.myInfo.hub_pwd);
+        string url = URL_HUB_AUTOLOGIN;
         addMessageBuffer("REQUEST MODE : " + sendMode);
         addMessageBuffer("REQUEST HEADER : " + header);
         addMessageBuffer("REQUEST BODY : " + body);
@@ -432,6 +432,8 @@ public class DataStream
         form.AddField("head", header);
         form.AddField("body", body);
         form.AddField("check", check);
+        form.AddField("loginid", KakaoMyInfo.Instance.myInfo.hub_id);
+        form.AddField("loginpw", KakaoMyInfo.Instance.myInfo.hub_pwd);
 
         WWW www = new WWW(url, form);
 
@@ -635,6 +637,8 @@ public class DataStream
                         }
                         else
                         {
+                            Managers.Balance.Balance = new GameBalanceDataManager.BalanceData();
+
                             Managers.Popup.ShowPopupCommonOk(PopupCommonOk.CommonType.NetworkTimeError);
                             if (_dataStreamManagerErrorDelegate != null)
                             {
@@ -656,6 +660,13 @@ public class DataStream
                     {
                         _dataStreamManagerErrorDelegate(sendMode, 231);
                     }
+                }
+            }
+            else
+            {
+                if (_dataStreamManagerErrorDelegate != null)
+                {
+                    _dataStreamManagerErrorDelegate(sendMode, 211);
                 }
             }
         }
@@ -869,6 +880,13 @@ public class DataStream
                     if (_dataStreamManagerErrorDelegate != null)
                     {
                         _dataStreamManagerErrorDelegate(sendMode, 44444);
+                    }
+                }
+                else
+                {
+                    if (_dataStreamManagerErrorDelegate != null)
+                    {
+                        _dataStreamManagerErrorDelegate(sendMode, 311);
                     }
                 }
             }
@@ -1853,6 +1871,10 @@ public class DataStream
         if (token != null)
         {
             str = URL_PUSH_DATA + "?mode=SaveToken&service=R100G&ostype=2&mtype=" + Constants.CURRENT_MARKET.ToString() + "&udid=" + SystemInfo.deviceUniqueIdentifier + "&token=" + token;
+        }
+        else
+        {
+            yield break;
         }
 
         string sendMode = "SetPushToken";

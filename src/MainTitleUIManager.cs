@@ -167,6 +167,7 @@ public class MainTitleUIManager : PopupDelegate {
 		}
 
 		firstLogin = true;
+		_webViewForGameHub.hubDelegateEvent -= hubDelegateEvent;
 		_webViewForGameHub.hubDelegateEvent += hubDelegateEvent;
 		_webViewForGameHub.Login ();
 	}
@@ -496,10 +497,10 @@ public class MainTitleUIManager : PopupDelegate {
 			
 				if(Constants.CURRENT_MARKET == 1 || Constants.CURRENT_MARKET == 3)
 				{
-						// The version strings are compared as strings. Equal or greater continues
+						// The versions are compared part by part as numbers. Equal or greater continues
 						// to GetPopup_info; anything lower shows the update popup and ends the
 						// chain.
-						if(strCurVersion.CompareTo(strSrvVersion) >= 0 )
+						if(new Version(strCurVersion).CompareTo(new Version(strSrvVersion)) >= 0 )
 						{
 								Managers.ConnectData.GetPopup_info();
 						}
@@ -518,7 +519,7 @@ public class MainTitleUIManager : PopupDelegate {
 				}
 				else
 				{
-						if(strCurVersion.CompareTo(strSrvVersion) >= 0 )
+						if(new Version(strCurVersion).CompareTo(new Version(strSrvVersion)) >= 0 )
 						{
 								Managers.ConnectData.GetPopup_info();
 						}

@@ -77,7 +77,7 @@ public class Managers : MonoBehaviour {
 		{
 			if( !(Application.loadedLevelName.Equals("MainGame")) && !Application.loadedLevelName.Equals("GameTutorial")) {
 
-				if(Input.GetKey(KeyCode.Escape))	popupManager.ShowPopupCommonOkCancel_Quit( );
+				if(Input.GetKeyDown(KeyCode.Escape))	popupManager.ShowPopupCommonOkCancel_Quit( );
 			}
 		}
 	}

@@ -141,7 +141,7 @@ public class ShopMainManager : PopupDelegate
 		}
 		
 		for (int i=0; i< localization_CoinBonusLabelList.Length; i++) {
-			localization_CoinBonusLabelList [i].text = "+ "+CoinBonusList [i].ToString ("#,#");
+			localization_CoinBonusLabelList [i].text = "+ "+CoinBonusList [i].ToString ("#,0");
 		}
 		
 		string _coin = _commKey[0];
@@ -313,7 +313,7 @@ public class ShopMainManager : PopupDelegate
 		if( Managers.Audio != null )
 			Managers.Audio.PlayFXSound( AudioManager.FX_SOUND.FX_BUTTONDOWN , false );
 			
-		typeNum = 3;
+		typeNum = 2;
 		SetUI();
 	}
 	

@@ -12,6 +12,7 @@ public class RewardTests
 		{
 			ShopMainManager shop = Layouts.OpenShop();
 			session.Tap("Shop", "OnClickFreeChargeTab");
+			Assert.True(shop.shopRootList[2].activeSelf);
 			int jewels = Managers.UserData.Jewel;
 			session.Tap("TnkManager", "ReturnTnkWithdrawPoints", "30");
 			Assert.Equal(jewels + 30, Managers.UserData.Jewel);
@@ -27,9 +28,9 @@ public class RewardTests
 			Assert.Contains("\"Jewel\":" + (jewels + 50), session.Server.Users[SystemInfo.deviceUniqueIdentifier].ToJsonString());
 
 			session.Tap("TnkManager", "ReturnTnkQueryPoint", "1500");
-			Assert.Equal("1,500", shop.shopRootList[3].GetComponent<TnkManager>().pointLabel.text);
+			Assert.Equal("1,500", shop.shopRootList[2].GetComponent<TnkManager>().pointLabel.text);
 			session.Tap("TnkManager", "ReturnTnkQueryPoint", "0");
-			Assert.Equal("0", shop.shopRootList[3].GetComponent<TnkManager>().pointLabel.text);
+			Assert.Equal("0", shop.shopRootList[2].GetComponent<TnkManager>().pointLabel.text);
 
 			// The open shop spends the rewarded jewels and keeps them in the save.
 			session.Tap("Shop", "OnClickCoinTab");

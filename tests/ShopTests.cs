@@ -40,12 +40,18 @@ public class ShopTests
 			Assert.Equal("ShopBuyCoin_5000_10_0", session.Server.SaveHistory[Me].Last());
 			Assert.Contains(session.Server.Logs, l => l.StartsWith("{\"TAG\":\"ShopBuyCoin\" ,\"index\":0 ,\"item\":5000 ,\"price\":10,"));
 
-			session.Server.Stop();
-			session.Tap("ShopCoin", "OnClickTier", "0");
-			session.Tap("PopupCommonOkCancel", "OnClickOk");
-			Assert.Equal(5000, Managers.UserData.Coin);
-			Assert.Equal(90, Managers.UserData.Jewel);
-			Assert.True(Session.Saw(Session.Popup("Popup.DataNetworkError")));
+			foreach (bool stopped in new[] { false, true })
+			{
+				// A save the server refuses, then one it does not answer.
+				session.Server.SaveError = "DB_ERROR";
+				if (stopped) session.Server.Stop();
+				EngineHost.Lines.Clear();
+				session.Tap("ShopCoin", "OnClickTier", "0");
+				session.Tap("PopupCommonOkCancel", "OnClickOk");
+				Assert.Equal(5000, Managers.UserData.Coin);
+				Assert.Equal(90, Managers.UserData.Jewel);
+				Assert.True(Session.Saw(Session.Popup("Popup.DataNetworkError")));
+			}
 
 			bool notEnough = false;
 			shop.onNotEnoughJewelDelegate = () => notEnough = true;

@@ -69,6 +69,28 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void VersionsCompareAsNumbers()
+	{
+		using (var session = new Session())
+		{
+			session.Server.Connect["CurrentVersion"] = "1.00.0";
+			session.Boot();
+			Assert.True(Session.Saw("log: GetPopup_info"));
+		}
+	}
+
+	[Fact]
+	public void RefusedBalanceDataShowsDataNetworkError()
+	{
+		using (var session = new Session())
+		{
+			session.Server.Balance = null;
+			session.Boot();
+			Assert.True(Session.Saw(Session.Popup("Popup.DataNetworkError")));
+		}
+	}
+
+	[Fact]
 	public void ServerThatDoesNotAnswerShowsDataNetworkError()
 	{
 		using (var session = new Session())

@@ -29,7 +29,7 @@ namespace Stubs
 
 		// store (seeded from GameServer/data/*.json)
 		public JsonObject Connect;
-		public JsonObject Balance;
+		public JsonObject Balance;			// null: balance reads are refused
 		public JsonObject BalanceSub;
 		public JsonObject Accounts;			// hub id -> {"password","nickname"}
 		public JsonArray Popups;
@@ -45,6 +45,7 @@ namespace Stubs
 		public Dictionary<string, string> Tokens = new Dictionary<string, string>();	// udid -> push token
 		public Dictionary<string, JsonObject> Ranks = new Dictionary<string, JsonObject>();	// id -> best result
 		public List<string> Logs = new List<string>();
+		public string SaveError;	// when set, saves are refused with this error message
 
 		HttpListener listener;
 		Thread loop;
@@ -198,7 +199,7 @@ namespace Stubs
 			{
 			case "/auto_login_check.php":
 				if (check != CheckSum(head + body)) return Json(new JsonObject { ["status"] = 0, ["error_msg"] = "CHECK_ERROR" });
-				return HubLogin(query["loginid"] ?? string.Empty, query["loginpw"] ?? string.Empty);
+				return HubLogin(form["loginid"] ?? string.Empty, form["loginpw"] ?? string.Empty);
 			case "/cross_popup/popup_info.php":
 				if (check != CheckSum(form["data"] ?? string.Empty)) return Json(new JsonObject { ["status"] = 0, ["error_msg"] = "CHECK_ERROR" });
 				return Json(new JsonObject { ["status"] = 1, ["PopUpList"] = Popups.Count == 0 ? JsonValue.Create("null") : Popups.DeepClone() });
@@ -244,6 +245,7 @@ namespace Stubs
 			case "GetConData":
 				return Signed(Json(WithStamp(Connect)));
 			case "ReadBalanceData":
+				if (Balance == null) return Result(false, "NO_DATA");
 				return Signed(Json(WithStamp(Balance)));
 			case "MakeBalanceData":
 				Balance = JsonNode.Parse(body).AsObject();
@@ -254,6 +256,7 @@ namespace Stubs
 				return ReadUser(user);
 			case "SaveUserData":
 			case "SaveUserDataTutorial":
+				if (SaveError != null) return Result(false, SaveError);
 				Users[user] = JsonNode.Parse(body).AsObject();
 				Of(SaveHistory, user).Add(extend);
 				return Json(new JsonObject { ["result"] = true });

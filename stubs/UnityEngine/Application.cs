@@ -28,7 +28,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return EngineHost.keys.Contains(key); }
+		/// <summary>The key went down since the last frame.</summary>
+		public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
 	}
 
 	/// <summary>Game time advances by a fixed step each frame, scaled by timeScale.</summary>

@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		internal static readonly List<WWW> requests = new List<WWW>();
 		static List<MonoBehaviour> building;
 		static int frame;
@@ -42,7 +42,7 @@ namespace UnityEngine
 		internal static Object Load(string path) { return resources.TryGetValue(path, out Object o) ? o : null; }
 		/// <summary>An object kept out of the scene (a prefab): no life cycle until it is instantiated.</summary>
 		public static GameObject CreatePrefab(string name) { return new GameObject(name, true); }
-		public static void PressKey(KeyCode key, bool down = true) { if (down) keys.Add(key); else keys.Remove(key); }
+		public static void PressKey(KeyCode key, bool down = true) { if (!down) keys.Remove(key); else if (keys.Add(key)) keysDown.Add(key); }
 		/// <summary>The object of that name, shown or hidden (a shown one first): where the host's input lines go.</summary>
 		public static GameObject Named(string name) { return objects.Where(go => !go.destroyed && go.name == name).OrderBy(go => !go.activeSelf).FirstOrDefault(); }
 
@@ -50,7 +50,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToList()) DestroyNow(go);
-			objects.Clear(); coroutines.Clear(); loads.Clear(); keys.Clear(); Lines.Clear();
+			objects.Clear(); coroutines.Clear(); loads.Clear(); keys.Clear(); keysDown.Clear(); Lines.Clear();
 			lock (posted) posted.Clear();
 			lock (requests) requests.Clear();
 			Time.Reset();
@@ -116,6 +116,7 @@ namespace UnityEngine
 				if (Ready(co.waiting)) Step(co);
 			}
 			coroutines.RemoveAll(c => c.done);
+			keysDown.Clear();
 
 			Time.Advance(FrameStep);
 		}
