@@ -783,6 +783,13 @@ public class DataStream
                     _dataStreamManagerErrorDelegate(sendMode, 1133);
                 }
             }
+            else
+            {
+                if (_dataStreamManagerErrorDelegate != null)
+                {
+                    _dataStreamManagerErrorDelegate(sendMode, 611);
+                }
+            }
         }
         else
         {

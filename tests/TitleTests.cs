@@ -79,12 +79,14 @@ public class TitleTests
 		}
 	}
 
-	[Fact]
-	public void RefusedBalanceDataShowsDataNetworkError()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RefusedBalanceDataShowsDataNetworkError(bool sub)
 	{
 		using (var session = new Session())
 		{
-			session.Server.Balance = null;
+			if (sub) session.Server.BalanceSub = null; else session.Server.Balance = null;
 			session.Boot();
 			Assert.True(Session.Saw(Session.Popup("Popup.DataNetworkError")));
 		}

@@ -29,8 +29,7 @@ namespace Stubs
 
 		// store (seeded from GameServer/data/*.json)
 		public JsonObject Connect;
-		public JsonObject Balance;			// null: balance reads are refused
-		public JsonObject BalanceSub;
+		public JsonObject Balance, BalanceSub;	// null: their reads are refused
 		public JsonObject Accounts;			// hub id -> {"password","nickname"}
 		public JsonArray Popups;
 		public Dictionary<string, JsonObject> Users = new Dictionary<string, JsonObject>();
@@ -251,6 +250,7 @@ namespace Stubs
 				Balance = JsonNode.Parse(body).AsObject();
 				return Json(new JsonObject { ["result"] = true });
 			case "ReadBalanceDataSub":
+				if (BalanceSub == null) return Result(false, "NO_DATA");
 				return Signed(Json(WithStamp(BalanceSub)));
 			case "ReadUserData":
 				return ReadUser(user);
