@@ -40,10 +40,10 @@ public class ShopTests
 			Assert.Equal("ShopBuyCoin_5000_10_0", session.Server.SaveHistory[Me].Last());
 			Assert.Contains(session.Server.Logs, l => l.StartsWith("{\"TAG\":\"ShopBuyCoin\" ,\"index\":0 ,\"item\":5000 ,\"price\":10,"));
 
+			// A save the server refuses, then one it does not answer.
+			session.Server.SaveError = "DB_ERROR";
 			foreach (bool stopped in new[] { false, true })
 			{
-				// A save the server refuses, then one it does not answer.
-				session.Server.SaveError = "DB_ERROR";
 				if (stopped) session.Server.Stop();
 				EngineHost.Lines.Clear();
 				session.Tap("ShopCoin", "OnClickTier", "0");
