@@ -66,10 +66,10 @@ public class ConnectDataManager:ConnectDelegate{
 		InitializeLocal();
 
 		// Payment results are relayed through this object's handlers. The T store payment object
-		// is also wired in only when the market constant is 3.
+		// is also wired in only in T store builds.
 		setConnectDelegate (Managers.Payment);
 
-		if(Constants.CURRENT_MARKET == 3)
+		if(Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID)
 			setConnectDelegate (Managers.TstorePayment);
 	}
 	
@@ -373,7 +373,7 @@ public class ConnectDataManager:ConnectDelegate{
 			currentVersion = "1.0.1";
 		}else if(Constants.CURRENT_MARKET == 2){
 			currentVersion = "1.0.0";
-		}else if(Constants.CURRENT_MARKET == 3){
+		}else if(Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID){
 			currentVersion = "1.0.0";
 		}else if(Constants.CURRENT_MARKET == 4){
 			currentVersion = "1.0.0";

@@ -495,7 +495,7 @@ public class MainTitleUIManager : PopupDelegate {
 				string strCurVersion = Managers.ConnectData.GetCurrentVersion();
 				string strSrvVersion = Managers.ConnectData.InitConnect.CurrentVersion;
 			
-				if(Constants.CURRENT_MARKET == 1 || Constants.CURRENT_MARKET == 3)
+				if(Constants.CURRENT_MARKET == 1 || Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID)
 				{
 						// The versions are compared part by part as numbers. Equal or greater continues
 						// to GetPopup_info; anything lower shows the update popup and ends the

@@ -403,9 +403,9 @@ public class ShopMainManager : PopupDelegate
 
 	void Plugin_Purchase(int _index) {
 		string productIdentifier = string.Empty;
-		// Market 3 uses the Korean store product codes, and any other market uses the app store
+		// The T store market uses the Korean store product codes, and any other market uses the app store
 		// ids; both lists follow the tier order.
-		if (Constants.CURRENT_MARKET == 3) {
+		if (Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID) {
 			string[] productIdentifierList_Tstore = new string[6]{"0910010237", "0910010238", "0910010239", "0910010240", "0910010241", "0910010242"};
 			productIdentifier = productIdentifierList_Tstore[_index];
 		} else {
@@ -454,7 +454,7 @@ public class ShopMainManager : PopupDelegate
 			}
 		};
 
-		if (Constants.CURRENT_MARKET == 3) {
+		if (Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID) {
 			Managers.TstorePayment.CallPaymentRequest (productIdentifier);
 		} else {
 			Managers.Payment.PurchaseProduct (productIdentifier, 1);
@@ -465,7 +465,7 @@ public class ShopMainManager : PopupDelegate
 	/// Sends the stored transaction again through the same market branch used in Plugin_Purchase.
 	/// </summary>
 	public void RetryPurchase() {
-		if (Constants.CURRENT_MARKET == 3) {
+		if (Constants.CURRENT_MARKET == StoreMarket.TSTORE_ANDROID) {
 			Managers.ConnectData.Payment_Tstore_purchaseSuccessful (transaction);
 		} else {
 			Managers.ConnectData.Payment_purchaseSuccessful (transaction);

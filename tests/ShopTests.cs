@@ -125,7 +125,7 @@ public class ShopTests
 	{
 		using (var session = new Session().Boot())
 		{
-			// What Managers and ConnectDataManager do in market 3 builds.
+			// What Managers and ConnectDataManager do in T store builds.
 			TstoreAndroidBridge bridge = GameObject.Find("Managers").AddComponent<TstoreAndroidBridge>();
 			typeof(ConnectDelegate).GetMethod("setConnectDelegate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Managers.ConnectData, new object[] { bridge });
 			EngineHost.Frame();
