@@ -387,9 +387,7 @@ public class DataStream
     {
         set
         {
-            MsgHeader newHeader = msgHeader;
-            newHeader.ct = value;
-            msgHeader = newHeader;
+            msgHeader.ct = value;
         }
     }
     #endregion
@@ -585,8 +583,7 @@ public class DataStream
         string body = "N/A";
         string check = getParameterCheckSum(header + body);
 
-        string sendMode = string.Empty;     // "ReadBalanceData" or "ReadBalanceDataDebug"
-        sendMode = "ReadBalanceData";
+        string sendMode = "ReadBalanceData";     // "ReadBalanceData" or "ReadBalanceDataDebug"
         
         addMessageBuffer("REQUEST MODE : " + sendMode);
         addMessageBuffer("REQUEST HEADER : " + header);
@@ -626,7 +623,7 @@ public class DataStream
                 {
                     if (Managers.Balance != null)
                     {
-                        Managers.Balance.SetBalanceData(clsReturn.data.ToString());
+                        Managers.Balance.SetBalanceData(clsReturn.data);
 
                         if (getTimeCheck(Managers.Balance.Balance.ServerStamp))
                         {
@@ -693,8 +690,7 @@ public class DataStream
         string body = "N/A";
         string check = getParameterCheckSum(header + body);
 
-        string sendMode = string.Empty;
-        sendMode = "ReadBalanceDataSub";
+        string sendMode = "ReadBalanceDataSub";
 
         addMessageBuffer("REQUEST MODE : " + sendMode);
         addMessageBuffer("REQUEST HEADER : " + header);
@@ -738,7 +734,7 @@ public class DataStream
                 {
                     if (Managers.Balance != null)
                     {
-                        Managers.Balance.SetBalanceSubData(clsReturn.data.ToString());
+                        Managers.Balance.SetBalanceSubData(clsReturn.data);
 
                         if (getTimeCheck(Managers.Balance.BalanceSub.ServerStamp))
                         {
@@ -1900,8 +1896,7 @@ public class DataStream
         string body = JsonMapper.ToJson(msgHeader);
         string check = getParameterCheckSum(body);
 
-        string sendMode = string.Empty;
-        sendMode = "GetPopup_info";
+        string sendMode = "GetPopup_info";
 
         WWWForm form = new WWWForm();
         form.AddField("mode", sendMode);
@@ -1992,8 +1987,7 @@ public class DataStream
         string body = _body;
         string check = getParameterCheckSum(header + body);
 
-        string sendMode = string.Empty;
-        sendMode = "SendLog";
+        string sendMode = "SendLog";
 
         WWWForm form = new WWWForm();
         form.AddField("mode", sendMode);

@@ -116,7 +116,7 @@ public class DistanceManager : MonoBehaviour {
 			if(Speed > 0){
 				// At speed 1 one step is about 0.1667 s (6 per second); at speed 2 it is about
 				// 0.0833 s. A speed of zero or less uses 1 s.
-				secondPerDistance = 1f / (float)Speed / 6f;
+				secondPerDistance = 1f / Speed / 6f;
 			}else{
 				secondPerDistance = 1f;
 			}

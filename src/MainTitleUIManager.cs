@@ -471,7 +471,6 @@ public class MainTitleUIManager : PopupDelegate {
 				Managers.ConnectData.SyncGapTime = Managers.ConnectData.InitConnect.ServerStamp - unixTime;
 				
 				double syncGap = 1800;
-				double tempSync = Managers.ConnectData.CurrentSyncTime;
 				
 				// Reject a device clock more than 1800 seconds (30 minutes) from the server stamp
 				// either way. For example, with a server stamp of 1,000,000, a device time of
