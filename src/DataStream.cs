@@ -83,7 +83,7 @@ public class DataStream
         private string appversion;
         private double clientTime;
         private string hubid;
-        private string dountry;
+        private string country;
         private string adid;
 
         public string Deviceid
@@ -221,11 +221,11 @@ public class DataStream
         {
             get
             {
-                return dountry;
+                return country;
             }
             set
             {
-                dountry = value;
+                country = value;
             }
         }
         public string ADID
